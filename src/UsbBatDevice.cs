@@ -1,0 +1,127 @@
+using System;
+using System.Runtime.CompilerServices;
+using UsbLibrary;
+using System.Windows;
+
+namespace Ixsalia.misc.usb_bat
+{
+    public class UsbBatDevice
+    {
+        private UsbHidPort usb;
+
+        private DataRecievedEventHandler _reportReceived;
+
+        /// <summary>
+        /// The accessors lock on this instance, so subscribing from several threads cannot lose a
+        /// handler.
+        /// </summary>
+        public event DataRecievedEventHandler ReportReceived
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add
+            {
+                _reportReceived += value;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove
+            {
+                _reportReceived -= value;
+            }
+        }
+
+        private EventHandler _deviceDisconnected;
+
+        public event EventHandler DeviceDisconnected
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add
+            {
+                _deviceDisconnected += value;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove
+            {
+                _deviceDisconnected -= value;
+            }
+        }
+
+        public UsbBatDevice()
+        {
+            this.usb = new UsbHidPort();
+            this.usb.VendorId = 0x18EF;
+            this.usb.ProductId = 0xE01A;
+            this.usb.OnSpecifiedDeviceArrived += new EventHandler(this.OnSpecifiedDeviceArrived);
+            // A device already plugged in is found here; OnSpecifiedDeviceArrived is attached
+            // first so that this arrival is not missed.
+            this.usb.CheckDevicePresent();
+        }
+
+        /// <summary>
+        /// Handlers are attached on every arrival, so each reconnect gets its own subscriptions on
+        /// the new device object.
+        /// </summary>
+        private void OnSpecifiedDeviceArrived(object sender, EventArgs e)
+        {
+            this.usb.SpecifiedDevice.DataRecieved += new DataRecievedEventHandler(this.SpecifiedDevice_DataRecieved);
+            this.usb.SpecifiedDevice.OnDeviceRemoved += new EventHandler(this.SpecifiedDevice_OnDeviceRemoved);
+        }
+
+        private void SpecifiedDevice_DataRecieved(object sender, DataRecievedEventArgs args)
+        {
+            if (_reportReceived != null)
+            {
+                _reportReceived(this, args);
+            }
+        }
+
+        private void SpecifiedDevice_OnDeviceRemoved(object sender, EventArgs e)
+        {
+            // The port is polled again before subscribers hear of the removal, so a device that is
+            // already back can be picked up.
+            this.usb.CheckDevicePresent();
+            if (_deviceDisconnected != null)
+            {
+                _deviceDisconnected(this, e);
+            }
+        }
+
+        /// <summary>
+        /// True only while the library holds a matched device object.
+        /// </summary>
+        public bool DeviceConnected => !(this.usb.SpecifiedDevice == null);
+
+        /// <summary>
+        /// Failures never reach the caller: a missing device or a send error is only reported in a
+        /// message box, so callers cannot tell whether the data was sent.
+        /// </summary>
+        private void WriteToDevice(byte[] outputReportBuffer)
+        {
+            if (!this.DeviceConnected)
+            {
+                // One lookup is retried before giving up, so a device plugged in after start can
+                // still receive the data.
+                this.usb.CheckDevicePresent();
+            }
+            try
+            {
+                if (this.usb.SpecifiedDevice != null)
+                {
+                    this.usb.SpecifiedDevice.SendData(outputReportBuffer);
+                }
+                else
+                {
+                    MessageBox.Show("Es wurde kein Gerät gefunden.\r\nÜberprüfen Sie die Verbindung zum Gerät.");
+                }
+            }
+            catch (Exception Ex)
+            {
+                MessageBox.Show("Fehler in Kommunikation mit dem Gerät\r\n" + Ex.Message);
+            }
+        }
+
+        public void WriteData(byte[] data)
+        {
+            this.WriteToDevice(data);
+        }
+    }
+}
