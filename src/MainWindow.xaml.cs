@@ -94,6 +94,9 @@ namespace Ixsalia.misc.usb_bat
         /// </summary>
         private void UsbBat_DeviceDisconnected(object sender, EventArgs e)
         {
+            // The removal is raised on the library's reading thread, so Message is set on the
+            // dispatcher thread.
+            this.Dispatcher.BeginInvoke(new Action(() => Message = "USB-Bat Schnittstelle wurde getrennt"));
         }
 
         /// <summary>
