@@ -410,13 +410,18 @@ namespace Ixsalia.misc.usb_bat
             if(Position.Text.Length != 0)
             {
                 // An empty box leaves the position at 0. Text that is not a number from 0 to 255
-                // makes Byte.Parse throw.
-                currentRecord[0x04] = Byte.Parse(Position.Text);
+                // turns the box red and sends nothing.
+                if (!Byte.TryParse(Position.Text, out currentRecord[0x04]))
+                {
+                    Position.Background = System.Windows.Media.Brushes.Red;
+                    return;
+                }
             }
+            Position.Background = System.Windows.Media.Brushes.White;
 
             String s = String.Text;
             // Pads shorter text with spaces to 21 characters, so the rest of the line is
-            // overwritten. Longer text is left as it is.
+            // overwritten. Longer text is cut to the 59 bytes left in the record.
             for (int i = s.Length; i <= 20; i++)
                 s += " ";
             
@@ -425,7 +430,7 @@ namespace Ixsalia.misc.usb_bat
             byte[] byte_array = ascii.GetBytes(s);
             // The text starts at offset 5, after the function id, line/mode byte and position
             // byte.
-            byte_array.CopyTo(currentRecord, 5);
+            Array.Copy(byte_array, 0, currentRecord, 5, Math.Min(byte_array.Length, this.bufferSize - 5));
             this.usbBatDevice.WriteData(currentRecord);
         }
 
@@ -483,6 +488,8 @@ namespace Ixsalia.misc.usb_bat
             {
                 System.Drawing.Image image = System.Drawing.Image.FromFile(dlg.FileName);
                 Bitmap bm = new Bitmap(image);
+                // The copy no longer needs the file, so it is released here.
+                image.Dispose();
 
                 Byte[] page0 = new Byte[61];
                 Byte[] page1 = new Byte[61];
@@ -527,6 +534,7 @@ namespace Ixsalia.misc.usb_bat
                                 page7[x % 61] += (Byte)((1) << (y % 8));
                         }
                     }
+                bm.Dispose();
 
                 //Write 0
                 Byte[] currentRecord = new Byte[this.bufferSize];

@@ -68,9 +68,12 @@ namespace Ixsalia.misc.usb_bat
 
         private void SpecifiedDevice_DataRecieved(object sender, DataRecievedEventArgs args)
         {
-            if (_reportReceived != null)
+            // The field is read once, so a handler removed on another thread cannot leave it null
+            // at the call.
+            DataRecievedEventHandler reportReceived = _reportReceived;
+            if (reportReceived != null)
             {
-                _reportReceived(this, args);
+                reportReceived(this, args);
             }
         }
 
@@ -79,9 +82,10 @@ namespace Ixsalia.misc.usb_bat
             // The port is polled again before subscribers hear of the removal, so a device that is
             // already back can be picked up.
             this.usb.CheckDevicePresent();
-            if (_deviceDisconnected != null)
+            EventHandler deviceDisconnected = _deviceDisconnected;
+            if (deviceDisconnected != null)
             {
-                _deviceDisconnected(this, e);
+                deviceDisconnected(this, e);
             }
         }
 
