@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using UsbLibrary;
 using System.Windows;
 
@@ -9,41 +8,9 @@ namespace Ixsalia.misc.usb_bat
     {
         private UsbHidPort usb;
 
-        private DataRecievedEventHandler _reportReceived;
+        public event DataRecievedEventHandler ReportReceived;
 
-        /// <summary>
-        /// The accessors lock on this instance, so subscribing from several threads cannot lose a
-        /// handler.
-        /// </summary>
-        public event DataRecievedEventHandler ReportReceived
-        {
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            add
-            {
-                _reportReceived += value;
-            }
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            remove
-            {
-                _reportReceived -= value;
-            }
-        }
-
-        private EventHandler _deviceDisconnected;
-
-        public event EventHandler DeviceDisconnected
-        {
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            add
-            {
-                _deviceDisconnected += value;
-            }
-            [MethodImpl(MethodImplOptions.Synchronized)]
-            remove
-            {
-                _deviceDisconnected -= value;
-            }
-        }
+        public event EventHandler DeviceDisconnected;
 
         public UsbBatDevice()
         {
@@ -68,9 +35,9 @@ namespace Ixsalia.misc.usb_bat
 
         private void SpecifiedDevice_DataRecieved(object sender, DataRecievedEventArgs args)
         {
-            // The field is read once, so a handler removed on another thread cannot leave it null
+            // The event is read once, so a handler removed on another thread cannot leave it null
             // at the call.
-            DataRecievedEventHandler reportReceived = _reportReceived;
+            DataRecievedEventHandler reportReceived = this.ReportReceived;
             if (reportReceived != null)
             {
                 reportReceived(this, args);
@@ -82,7 +49,7 @@ namespace Ixsalia.misc.usb_bat
             // The port is polled again before subscribers hear of the removal, so a device that is
             // already back can be picked up.
             this.usb.CheckDevicePresent();
-            EventHandler deviceDisconnected = _deviceDisconnected;
+            EventHandler deviceDisconnected = this.DeviceDisconnected;
             if (deviceDisconnected != null)
             {
                 deviceDisconnected(this, e);
