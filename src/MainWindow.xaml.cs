@@ -517,21 +517,21 @@ namespace Ixsalia.misc.usb_bat
                             // Each pixel is visited once, so adding the bit never carries and acts
                             // as setting it.
                             if (y < 8 && x < 61)
-                                page0[x % 61] += (Byte)((1) << (y % 8));
+                                page0[x % 61] += (Byte)(1 << (y % 8));
                             else if (y < 8 && x < 122)
-                                page1[x % 61] += (Byte)((1) << (y % 8));
+                                page1[x % 61] += (Byte)(1 << (y % 8));
                             else if (y < 16 && x < 61)
-                                page2[x % 61] += (Byte)((1) << (y % 8));
+                                page2[x % 61] += (Byte)(1 << (y % 8));
                             else if (y < 16 && x < 122)
-                                page3[x % 61] += (Byte)((1) << (y % 8));
+                                page3[x % 61] += (Byte)(1 << (y % 8));
                             else if (y < 24 && x < 61)
-                                page4[x % 61] += (Byte)((1) << (y % 8));
+                                page4[x % 61] += (Byte)(1 << (y % 8));
                             else if (y < 24 && x < 122)
-                                page5[x % 61] += (Byte)((1) << (y % 8));
+                                page5[x % 61] += (Byte)(1 << (y % 8));
                             else if (y < 32 && x < 61)
-                                page6[x % 61] += (Byte)((1) << (y % 8));
+                                page6[x % 61] += (Byte)(1 << (y % 8));
                             else if (y < 32 && x < 122)
-                                page7[x % 61] += (Byte)((1) << (y % 8));
+                                page7[x % 61] += (Byte)(1 << (y % 8));
                         }
                     }
                 bm.Dispose();

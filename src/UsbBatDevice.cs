@@ -59,7 +59,7 @@ namespace Ixsalia.misc.usb_bat
         /// <summary>
         /// True only while the library holds a matched device object.
         /// </summary>
-        public bool DeviceConnected => !(this.usb.SpecifiedDevice == null);
+        public bool DeviceConnected => this.usb.SpecifiedDevice != null;
 
         /// <summary>
         /// Failures never reach the caller: a missing device or a send error is only reported in a
